@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using MelonLoader;
+using S2_NET.FybCommon;
 using S2_NET.PrivonorCommon;
 using S2_NET.ZenroLix;
 using UnityEngine;

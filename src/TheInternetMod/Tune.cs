@@ -6,6 +6,7 @@
  * and Reset stops playback but keeps the clip for the next Play.
  */
 using System;
+using Schedule2.Game;
 using UnityEngine;
 
 namespace TheInternetMod
