@@ -81,7 +81,7 @@ namespace TheInternetMod.Tests
             Run("hold Mouse1 1.5", "key Escape");
             Assert.False(Browser.Open);
             Assert.NotNull(Placement.Aimed);
-            Run("hold Mouse1 0.5");
+            Run("hold Mouse1 0.6", "wait 0.1", "hold Mouse1 0.5");
             Assert.Contains("text \"Pick up\" size 16", Drawn);
             Assert.NotNull(Placement.Aimed);
             Run("hold Mouse1 0.6");
