@@ -3,7 +3,6 @@
 // unloads as a scene does, destroying everything not kept across loads.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace Il2CppScheduleOne.PlayerScripts

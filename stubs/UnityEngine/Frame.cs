@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, E = 101, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum KeyCode { None = 0, Escape = 27, E = 101, Mouse0 = 323, Mouse1 = 324 }
+    public enum CursorLockMode { None, Locked }
 
     public static class Time
     {

@@ -8,8 +8,8 @@ using Il2CppInterop.Runtime.InteropTypes;
 
 namespace UnityEngine
 {
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, DontUnloadUnusedAsset = 32, HideAndDontSave = 61 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    [Flags] public enum HideFlags { None = 0, DontUnloadUnusedAsset = 32 }
+    public enum PrimitiveType { Cube = 3 }
 
     public class Object : Il2CppObjectBase
     {
@@ -62,10 +62,9 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component { public bool enabled { get; set; } = true; }
+    public class Behaviour : Component { }
     public class MonoBehaviour : Behaviour { }
 
     public sealed class GameObject : Object
@@ -159,7 +158,7 @@ namespace UnityEngine
             get => parent == null ? localRotation : parent.rotation * localRotation;
             set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 forward => rotation * Vector3.forward;
         public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
     }
@@ -191,7 +190,6 @@ namespace UnityEngine
         public void SetFloat(string prop, float f) { _props[prop] = f; }
         public bool HasProperty(string prop) => _props.ContainsKey(prop);
         public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
     }
 
     public sealed class Camera : Behaviour
