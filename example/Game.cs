@@ -33,7 +33,7 @@ namespace Example
             Step();
         }
 
-        public void Step()
+        void Step()
         {
             Time.unscaledDeltaTime = 1f / Fps;
             Time.unscaledTime += 1f / Fps;
@@ -43,7 +43,7 @@ namespace Example
             Input.EndFrame();
         }
 
-        public void Wait(float seconds) { for (int i = (int)Math.Round(seconds * Fps); i > 0; i--) Step(); }
+        void Wait(float seconds) { for (int i = (int)Math.Round(seconds * Fps); i > 0; i--) Step(); }
 
         // Held for the given time and let go at the next frame, which a press or click runs at
         // once, so that `screen` shows its result and a repeated press counts.
