@@ -21,6 +21,6 @@ namespace Il2CppInterop.Runtime.InteropTypes.Arrays
         readonly T[] _items;
         public Il2CppStructArray(T[] items) { _items = items; }
         public int Length => _items.Length;
-        public T this[int i] { get => _items[i]; set => _items[i] = value; }
+        public T this[int i] => _items[i];
     }
 }

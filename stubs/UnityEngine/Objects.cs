@@ -181,7 +181,6 @@ namespace UnityEngine
     public sealed class Material : Object
     {
         readonly Dictionary<string, object> _props = new Dictionary<string, object>();
-        readonly HashSet<string> _keywords = new HashSet<string>();
         public Shader shader { get; }
         public Material(Shader shader) { this.shader = shader; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
@@ -189,7 +188,8 @@ namespace UnityEngine
         public Color GetColor(string prop) => _props.TryGetValue(prop, out var v) && v is Color c ? c : Color.clear;
         public void SetFloat(string prop, float f) { _props[prop] = f; }
         public bool HasProperty(string prop) => _props.ContainsKey(prop);
-        public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
+        // Keywords only steer a renderer, and none runs here.
+        public void EnableKeyword(string keyword) { }
     }
 
     public sealed class Camera : Behaviour
@@ -228,7 +228,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = default;
-            foreach (var box in Object.Live.OfType<BoxCollider>().ToArray())
+            foreach (var box in Resources.FindObjectsOfTypeAll<BoxCollider>())
             {
                 if (!box.gameObject.activeInHierarchy) continue;
                 var t = box.transform;
