@@ -99,7 +99,7 @@ namespace Example
             foreach (var shop in ShopInterface.AllShops)
                 foreach (var l in shop.Listings)
                     sb.AppendLine(FormattableString.Invariant($"{shop.ShopName}: {l.Name} ({l.ItemId}) ${l.Price():N0}"));
-            return sb.Length == 0 ? "no shops: no world is loaded" : sb.ToString().TrimEnd();
+            return sb.Length > 0 ? sb.ToString().TrimEnd() : Player.Local == null ? "no shops: no world is loaded" : "nothing is listed";
         }
 
         static string Status()

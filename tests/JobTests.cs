@@ -44,6 +44,8 @@ namespace TheInternetMod.Tests
             var template = Catalog.Get("net_desk").Template;
             Run("menu");
             Assert.False(Browser.Open);
+            Assert.Equal(CursorLockMode.None, Cursor.lockState);
+            Assert.True(Cursor.visible);
             Assert.Equal("no shops: no world is loaded", Run("shops"));
             Run("load");
             Assert.Equal(2, Run("shops").Split('\n').Length);

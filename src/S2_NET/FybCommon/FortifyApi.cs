@@ -21,7 +21,8 @@ namespace S2_NET.FybCommon
         public static bool KeyDown(KeyCode key) { return Input.GetKeyDown(key); }
         public static bool InGame => LocalPlayer.Present;
 
-        // While any menu is open the cursor is free; closing the last one locks it again.
+        // While any menu is open the cursor is free; closing the last one in a world locks it again,
+        // while outside one (the main menu) the cursor stays free.
         public static void OpenMenu(string id)
         {
             Menus.Add(id);
@@ -30,7 +31,7 @@ namespace S2_NET.FybCommon
 
         public static void CloseMenu(string id)
         {
-            if (!Menus.Remove(id) || Menus.Count > 0) return;
+            if (!Menus.Remove(id) || Menus.Count > 0 || !InGame) return;
             Cursor.lockState = CursorLockMode.Locked; Cursor.visible = false;
         }
 
