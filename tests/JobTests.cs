@@ -263,6 +263,8 @@ namespace TheInternetMod.Tests
                 var chime = SoundEffects.Create("CF_Chime", 100, 1, 22050, false);
                 Assert.Same(oven, chime);
                 Assert.False(SoundEffects.SetData(chime, new Il2CppInterop.Runtime.InteropTypes.Arrays.Il2CppStructArray<float>(new float[1]), 0));
+                // Reused, it stays in the rebuilt index.
+                Assert.Equal("Oven ding yes; ", SoundEffects.Has("Oven ding"));
                 Assert.Equal("S2_ring_bell", SoundEffects.Create("PF_Bell", 100, 1, 22050, false).name);
                 var fresh = SoundEffects.Create("my_sound", 100, 1, 22050, false);
                 Assert.Equal(100, fresh.samples);

@@ -75,7 +75,8 @@ namespace TheInternetMod
         {
             // Angles are degrees in [0, 360), measured from +x toward +y. The sector grows from
             // 55% of a1 - a0 at r0 to the full width at r1, so a 30 degree blade is 16.5 degrees
-            // wide at the hub.
+            // wide at the hub. A sector that wraps past zero (a0 > a1) is measured through 360.
+            if (a1 < a0) a1 += 360f;
             for (int y = Mathf.Max(0, (int)(cy - r1)); y <= Mathf.Min(Height - 1, (int)(cy + r1)); y++)
                 for (int x = Mathf.Max(0, (int)(cx - r1)); x <= Mathf.Min(Width - 1, (int)(cx + r1)); x++)
                 {

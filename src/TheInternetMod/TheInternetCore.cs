@@ -131,11 +131,12 @@ namespace TheInternetMod
                 var tex = new Texture2D(1920, 1080, TextureFormat.RGB24, false);
                 tex.ReadPixels(new Rect(0, 0, 1920, 1080), 0, 0); tex.Apply();
                 RenderTexture.active = null; cam.targetTexture = null;
-                UnityEngine.Object.Destroy(tmp); rt.Release();
+                UnityEngine.Object.Destroy(tmp); rt.Release(); UnityEngine.Object.Destroy(rt);
                 string dir = System.IO.Path.Combine(MelonLoader.Utils.MelonEnvironment.UserDataDirectory, "Shots");
                 System.IO.Directory.CreateDirectory(dir);
                 // Writes UserData/Shots/<name>.png, replacing any earlier shot with that name.
                 System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, name + ".png"), ImageConversion.EncodeToPNG(tex));
+                UnityEngine.Object.Destroy(tex);
                 return "shot " + name;
             }
             catch (Exception e) { return e.Message; }

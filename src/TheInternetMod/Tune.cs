@@ -92,6 +92,8 @@ namespace TheInternetMod
                     // a touch of vibrato, fading in over the first quarter second
                     float vib = 1f + 0.012f * Mathf.Sin(lt * 2f * Mathf.PI * 5.5f) * Mathf.Clamp01(lt / 0.25f);
                     phase += 2f * Mathf.PI * f0 * vib / Rate;
+                    // Kept within one turn (every harmonic repeats there) so float steps stay fine.
+                    if (phase > 2f * Mathf.PI) phase -= 2f * Mathf.PI;
                     // a sax-ish spectrum: resonant bumps around 750 Hz and 1150 Hz
                     float s = 0f;
                     for (int h = 1; h <= 9; h++)

@@ -171,8 +171,8 @@ static class SoundEffects
             // once.
             AudioClip clip = AudioClip.Create("S2_" + name, samples / channels, channels, rate, false);
             clip.SetData(new Il2CppStructArray<float>(f), 0);
-            // Registering the clip as borrowed keeps the public SetData from overwriting it and
-            // keeps Index from listing it under its "S2_" name.
+            // Registering the clip as borrowed keeps the public SetData from overwriting it, and
+            // caching it in Wavs keeps Index from listing it under its "S2_" name.
             Borrowed.Add(clip.Pointer);
             Wavs[name] = clip;
             return clip;
@@ -197,7 +197,7 @@ static class SoundEffects
     static void Index()
     {
         // Wrapping thousands of AudioClips one at a time is what the main thread feels.
-        // So: reuse the cache for 2 minutes, and leave borrowed clips out.
+        // So: reuse the cache for 2 minutes, and leave the clips built from WAVs out.
         if (_game != null && _game.Count > 50 && Time.unscaledTime - _indexedAt < 120f) return;
         _indexedAt = Time.unscaledTime;
         // A fresh dictionary replaces the old one, so clips unloaded since the previous scan drop
@@ -206,13 +206,14 @@ static class SoundEffects
         try
         {
             var all = Resources.FindObjectsOfTypeAll<AudioClip>();
+            var wavs = new HashSet<nint>(); foreach (AudioClip w in Wavs.Values) if (w != null) wavs.Add(w.Pointer);
             for (int i = 0; i < all.Length; i++)
             {
                 AudioClip c = all[i];
-                // Skips destroyed or unnamed clips, later duplicates of a name, and any clip whose
-                // pointer is already in Borrowed.
+                // Skips destroyed or unnamed clips, later duplicates of a name, and the clips built
+                // from WAVs; reused game clips, though borrowed, stay listed.
                 if (c == null || string.IsNullOrEmpty(c.name) || _game.ContainsKey(c.name)
-                    || Borrowed.Contains(c.Pointer))
+                    || wavs.Contains(c.Pointer))
                     continue;
                 _game[c.name] = c;
             }
