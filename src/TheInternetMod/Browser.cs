@@ -93,7 +93,7 @@ namespace TheInternetMod
         /// NextFace destroys the previous texture before making a new one, and Go creates the first
         /// one when page 4 opens.
         /// </summary>
-        static UnityEngine.Texture2D _faceTex;
+        static Texture2D _faceTex;
 
         // END THE WORLD state.
         static float _endAt = -1f;

@@ -232,10 +232,10 @@ namespace TheInternetMod
             // removing or reordering a draw changes every later feature for a given seed.
             float Next(float a, float b) => a + (float)r.NextDouble() * (b - a);
             var p = new PixelCanvas(256, 256, new Color(0.93f, 0.94f, 0.97f));
-            var skin = UnityEngine.Color.HSVToRGB(Next(0.02f, 0.13f), Next(0.25f, 0.65f), Next(0.45f, 0.98f));
+            var skin = Color.HSVToRGB(Next(0.02f, 0.13f), Next(0.25f, 0.65f), Next(0.45f, 0.98f));
             // In about one case in six, the skin is recoloured with hue 0.2 to 0.35 instead of
             // 0.02 to 0.13.
-            if (r.Next(6) == 0) skin = UnityEngine.Color.HSVToRGB(Next(0.2f, 0.35f), Next(0.2f, 0.45f), Next(0.6f, 0.9f));
+            if (r.Next(6) == 0) skin = Color.HSVToRGB(Next(0.2f, 0.35f), Next(0.2f, 0.45f), Next(0.6f, 0.9f));
             float fw = Next(52, 92), fh = Next(70, 108), cx = 128 + Next(-8, 8), cy = 120f;
             p.Ellipse(cx, cy, fw, fh, skin);
             if (r.Next(2) == 0)                         // ears
@@ -245,7 +245,7 @@ namespace TheInternetMod
                 p.Ellipse(cx - fw, cy, Next(10, 26), Next(16, 30), skin);
                 p.Ellipse(cx + fw, cy + Next(-10, 10), Next(10, 26), Next(16, 30), skin);
             }
-            var hair = UnityEngine.Color.HSVToRGB(Next(0, 0.12f), Next(0.3f, 0.9f), Next(0.1f, 0.6f));
+            var hair = Color.HSVToRGB(Next(0, 0.12f), Next(0.3f, 0.9f), Next(0.1f, 0.6f));
             // Style 0 draws a cap, 1 draws twelve strands spaced fw * 0.11 apart, 2 draws a single
             // tuft, and 3 draws no hair.
             int hairStyle = r.Next(4);                  // some bald, some with hair
@@ -259,27 +259,27 @@ namespace TheInternetMod
             // eyes
             float ey = cy + Next(5, 30), ex = Next(16, 40);
             float eyeL = Next(6, 22), eyeR = Next(6, 22);
-            p.Ellipse(cx - ex, ey + Next(-6, 6), eyeL, eyeL * Next(0.6f, 1.3f), UnityEngine.Color.white);
-            p.Ellipse(cx + ex, ey + Next(-8, 8), eyeR, eyeR * Next(0.6f, 1.3f), UnityEngine.Color.white);
-            p.Ellipse(cx - ex + Next(-4, 4), ey + Next(-3, 3), eyeL * 0.45f, eyeL * 0.45f, UnityEngine.Color.black);
-            p.Ellipse(cx + ex + Next(-4, 4), ey + Next(-3, 3), eyeR * 0.45f, eyeR * 0.45f, UnityEngine.Color.black);
+            p.Ellipse(cx - ex, ey + Next(-6, 6), eyeL, eyeL * Next(0.6f, 1.3f), Color.white);
+            p.Ellipse(cx + ex, ey + Next(-8, 8), eyeR, eyeR * Next(0.6f, 1.3f), Color.white);
+            p.Ellipse(cx - ex + Next(-4, 4), ey + Next(-3, 3), eyeL * 0.45f, eyeL * 0.45f, Color.black);
+            p.Ellipse(cx + ex + Next(-4, 4), ey + Next(-3, 3), eyeR * 0.45f, eyeR * 0.45f, Color.black);
             // In about one case in three, a single 6-pixel line in the hair colour spans both
             // eyes.
             if (r.Next(3) == 0) p.Line(cx - ex - eyeL, ey + eyeL + 6, cx + ex + eyeR, ey + eyeR + 6, 6, hair);
             // nose + mouth
-            var shade = new UnityEngine.Color(skin.r * 0.85f, skin.g * 0.7f, skin.b * 0.7f);
+            var shade = new Color(skin.r * 0.85f, skin.g * 0.7f, skin.b * 0.7f);
             p.Ellipse(cx + Next(-6, 6), ey - Next(18, 34), Next(7, 22), Next(9, 24), shade);
             // The mouth sits from cy by 35% to 60% of the face height and is equally likely to be
             // an ellipse or a slanted line.
             float my = cy - fh * Next(0.35f, 0.6f), mw = Next(14, 42);
-            if (r.Next(2) == 0) p.Ellipse(cx, my, mw, Next(4, 14), new UnityEngine.Color(0.45f, 0.12f, 0.15f));
-            else p.Line(cx - mw, my + Next(-8, 8), cx + mw, my + Next(-8, 8), 5, new UnityEngine.Color(0.45f, 0.12f, 0.15f));
+            if (r.Next(2) == 0) p.Ellipse(cx, my, mw, Next(4, 14), new Color(0.45f, 0.12f, 0.15f));
+            else p.Line(cx - mw, my + Next(-8, 8), cx + mw, my + Next(-8, 8), 5, new Color(0.45f, 0.12f, 0.15f));
             // The teeth are a fixed 8 by 8 white block just left of the centre line, drawn about
             // half the time.
             if (r.Next(2) == 0) p.Rect(cx - 6, my - 2, cx + 2, my + 6, Color.white);   // teeth
             // Draws 0 to 3 brown marks within the face's inner area.
             for (int i = r.Next(4); i > 0; i--)          // freckles / moles
-                p.Ellipse(cx + Next(-fw * 0.7f, fw * 0.7f), cy + Next(-fh * 0.6f, fh * 0.3f), Next(3, 6), Next(3, 6), new UnityEngine.Color(0.45f, 0.3f, 0.2f));
+                p.Ellipse(cx + Next(-fw * 0.7f, fw * 0.7f), cy + Next(-fh * 0.6f, fh * 0.3f), Next(3, 6), Next(3, 6), new Color(0.45f, 0.3f, 0.2f));
             return p.ToTexture();
         }
     }

@@ -120,7 +120,7 @@ static class SoundEffects
     };
 
     // Bundled WAVs (16-bit PCM resources), decoded once and cached as clips.
-    static readonly System.Collections.Generic.Dictionary<string, AudioClip> Wavs = new System.Collections.Generic.Dictionary<string, AudioClip>();
+    static readonly Dictionary<string, AudioClip> Wavs = new Dictionary<string, AudioClip>();
     // Clips that are not ours to write into: reused game clips and built WAV clips.
     static readonly HashSet<nint> Borrowed = new HashSet<nint>();
 
@@ -262,7 +262,7 @@ static class SoundEffects
         // Looks up each name exactly, ignoring case through the dictionary's comparer. Has("Oven
         // ding", "Foo") returns "Oven ding yes; Foo NO; ".
         Index();
-        var sb = new System.Text.StringBuilder();
+        var sb = new StringBuilder();
         foreach (string n in names) sb.Append(n).Append(_game.ContainsKey(n) ? " yes; " : " NO; ");
         return sb.ToString();
     }
